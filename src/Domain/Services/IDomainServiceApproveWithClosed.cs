@@ -23,4 +23,16 @@ namespace Saas.Domain.Services
         /// <returns></returns>
         Task<TEntityDo> SetClosedAsync(TPrimaryKey id, bool isClosed);
     }
+
+    /// <summary>
+    /// 领域服务的接口类,包含审核，关闭(自增整型主键：有从表)
+    /// </summary>
+    public interface IDomainServiceApproveWithClosed<TEntity, TEntityDo, TEntities, TEntitiesDo> :
+        IDomainServiceApproveWithClosed<TEntity, TEntityDo, int, TEntities, TEntitiesDo, int>
+        where TEntity : class, IEntity<int>, ISetCreateApproveState, IHasClosed
+        where TEntityDo : class, IEntity<int>, IHasEntities<TEntitiesDo>
+        where TEntities : class, IEntity<int>, IIsEntities<int>
+        where TEntitiesDo : class, IEntity<int>, IIsEntities<int>
+    {
+    }
 }

@@ -3,7 +3,6 @@ using Abp.Dependency;
 using Abp.MultiTenancy;
 using Abp.Runtime;
 using Abp.Runtime.Session;
-using Saas.Common;
 using Saas.Dapper.Entities;
 using Saas.InnerData;
 using Saas.Runtime.Session.InnerData;
