@@ -101,7 +101,12 @@ namespace Saas.Domain.Tests
         public bool ClearUp { set => FlowClearUpEntities = value; }
     }
 
-    public class OrderApproveService : DomainServiceApprove<Order, OrderDo, int>
+    public interface IHasHooks
+    {
+        Hooks Hooks { get; }
+    }
+
+    public class OrderApproveService : DomainServiceApprove<Order, OrderDo, int>, IHasHooks
     {
         public Hooks Hooks { get; } = new Hooks();
 
@@ -115,7 +120,7 @@ namespace Saas.Domain.Tests
         protected override Task MayUnAuditProcessAsync(Order entity) => Hooks.Run("MayUnAudit");
     }
 
-    public class OrderLinesApproveService : DomainServiceApprove<Order, OrderDo, OrderLine, OrderLineDo>
+    public class OrderLinesApproveService : DomainServiceApprove<Order, OrderDo, OrderLine, OrderLineDo>, IHasHooks
     {
         public Hooks Hooks { get; } = new Hooks();
 

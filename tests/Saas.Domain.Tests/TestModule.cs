@@ -6,8 +6,10 @@ using System.Threading;
 using Abp;
 using Abp.AutoMapper;
 using Abp.Authorization;
+using Abp.Configuration.Startup;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
+using Abp.Domain.Uow;
 using Abp.Localization.Dictionaries;
 using Abp.MemoryDb;
 using Abp.MemoryDb.Repositories;
@@ -17,6 +19,10 @@ using Abp.Runtime.Security;
 using Castle.MicroKernel.Registration;
 using Saas.Domain;
 using Saas.Domain.Authorization;
+
+// SaasAuthorizationProvider keeps the module name in a static field, so two hosts booting at once
+// could build each other's trees: the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Saas.Domain.Tests
 {
@@ -31,6 +37,7 @@ namespace Saas.Domain.Tests
         {
             Configuration.MultiTenancy.IsEnabled = true;
             Configuration.MultiTenancy.Resolvers.Add<HeaderTenantResolveContributor>();
+            Configuration.ReplaceService<ITenantStore, HeaderTenantResolveContributor>();
             Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg =>
             {
                 cfg.CreateMap<Order, OrderDo>().ReverseMap();
@@ -63,6 +70,10 @@ namespace Saas.Domain.Tests
 
         public T Resolve<T>() => _bootstrapper.IocManager.Resolve<T>();
 
+        public object Resolve(Type type) => _bootstrapper.IocManager.Resolve(type);
+
+        public IUnitOfWorkCompleteHandle Begin() => Resolve<IUnitOfWorkManager>().Begin();
+
         /// <summary>
         /// Signs a user in as the host's principal accessor reads it: claims on the current principal.
         /// </summary>
@@ -79,13 +90,18 @@ namespace Saas.Domain.Tests
     }
 
     /// <summary>
-    /// Resolves the tenant of an anonymous request, as a web host would from a header.
+    /// Resolves the tenant of an anonymous request, as a web host would from a header, and knows
+    /// every tenant as the application's tenant store.
     /// </summary>
-    public class HeaderTenantResolveContributor : ITenantResolveContributor, ITransientDependency
+    public class HeaderTenantResolveContributor : ITenantResolveContributor, ITenantStore, ITransientDependency
     {
         public static readonly AsyncLocal<int?> Header = new AsyncLocal<int?>();
 
         public int? ResolveTenantId() => Header.Value;
+
+        public TenantInfo Find(int tenantId) => new TenantInfo(tenantId, "T" + tenantId);
+
+        public TenantInfo Find(string tenancyName) => null;
     }
 
     public class SalesTexts : LocalizationDictionaryProviderBase
