@@ -5,7 +5,7 @@ using System.Globalization;
 namespace Saas.Domain.Localization
 {
     [Serializable]
-    public class SaasLocalizableString : LocalizableString
+    public class SaasLocalizableString : LocalizableString, ILocalizableString
     {
         public virtual bool IsMultiNodes { get; set; }
         public SaasLocalizableString(string name, string sourceName, bool isMultiNodes=true)
@@ -14,9 +14,9 @@ namespace Saas.Domain.Localization
             IsMultiNodes = isMultiNodes;
         }
         /// <summary>
-        /// Declared with new, not override, so this runs only when the call is made through a
-        /// SaasLocalizableString reference. Calls through LocalizableString or an interface reach
-        /// the base method.
+        /// Declared with new, because the base method is not virtual; the class implements
+        /// ILocalizableString again, so calls through the interface reach this method too. Calls
+        /// through a LocalizableString reference reach the base method.
         /// </summary>
         public new string Localize(ILocalizationContext context)
         {
