@@ -34,6 +34,16 @@ namespace Saas.Domain.Tests
         private static OrderDo NewOrder(params int[] qtys) =>
             new OrderDo { Name = "A", Entities = qtys.Select(q => new OrderLineDo { Qty = q }).ToList() };
 
+        /// <summary>
+        /// Creates a document with one line through the approve service of the given type.
+        /// </summary>
+        private async Task<(IApproveDomainService<OrderDo, int>, OrderDo, Hooks)> CreateWith(Type type)
+        {
+            var service = _host.Resolve(type);
+            var order = await ((ICudDomainService<OrderDo, int>)service).CreateAsync(NewOrder(1));
+            return ((IApproveDomainService<OrderDo, int>)service, order, ((IHasHooks)service).Hooks);
+        }
+
         [Fact]
         public async Task Create_update_and_delete_a_document_without_lines()
         {
@@ -113,8 +123,7 @@ namespace Saas.Domain.Tests
         [InlineData(typeof(OrderLinesApproveService))]
         public async Task Approve_stamps_the_signed_in_approver_and_runs_the_hooks_once(Type type)
         {
-            var service = (IApproveDomainService<OrderDo, int>)_host.Resolve(type);
-            var order = await ((ICudDomainService<OrderDo, int>)service).CreateAsync(NewOrder(1));
+            var (service, order, hooks) = await CreateWith(type);
 
             var approved = await service.ApprovedAsync(order.Id);
             var date = Stored(order.Id).ApproverDate;
@@ -123,7 +132,7 @@ namespace Saas.Domain.Tests
             Assert.Equal((ApproveState.Approved, 7L, "张三"), (approved.State, approved.ApproverUserId.Value, approved.ApproverUserName));
             Assert.NotNull(date);
             Assert.Equal(date, Stored(order.Id).ApproverDate);
-            Assert.Equal(new[] { "Audit", "MayAudit" }, ((IHasHooks)service).Hooks.Calls);
+            Assert.Equal(new[] { "Audit", "MayAudit" }, hooks.Calls);
         }
 
         [Theory]
@@ -131,13 +140,12 @@ namespace Saas.Domain.Tests
         [InlineData(typeof(OrderLinesApproveService))]
         public async Task MayProcess_false_skips_only_the_optional_hooks(Type type)
         {
-            var service = (IApproveDomainService<OrderDo, int>)_host.Resolve(type);
-            var order = await ((ICudDomainService<OrderDo, int>)service).CreateAsync(NewOrder());
+            var (service, order, hooks) = await CreateWith(type);
 
             await service.ApprovedAsync(order.Id, false);
             await service.UnApprovedAsync(order.Id, false);
 
-            Assert.Equal(new[] { "Audit", "UnAudit" }, ((IHasHooks)service).Hooks.Calls);
+            Assert.Equal(new[] { "Audit", "UnAudit" }, hooks.Calls);
         }
 
         [Theory]
@@ -145,8 +153,7 @@ namespace Saas.Domain.Tests
         [InlineData(typeof(OrderLinesApproveService), ApproveState.Saved)]
         public async Task Unapprove_runs_the_hooks_then_returns_to_its_state_once(Type type, ApproveState state)
         {
-            var service = (IApproveDomainService<OrderDo, int>)_host.Resolve(type);
-            var order = await ((ICudDomainService<OrderDo, int>)service).CreateAsync(NewOrder());
+            var (service, order, hooks) = await CreateWith(type);
             await service.ApprovedAsync(order.Id);
 
             var unapproved = await service.UnApprovedAsync(order.Id);
@@ -154,7 +161,7 @@ namespace Saas.Domain.Tests
 
             Assert.Equal(state, unapproved.State);
             Assert.Equal(state, Stored(order.Id).State);
-            Assert.Equal(new[] { "Audit", "MayAudit", "UnAudit", "MayUnAudit" }, ((IHasHooks)service).Hooks.Calls);
+            Assert.Equal(new[] { "Audit", "MayAudit", "UnAudit", "MayUnAudit" }, hooks.Calls);
         }
 
         [Theory]
@@ -162,10 +169,9 @@ namespace Saas.Domain.Tests
         [InlineData(typeof(OrderLinesApproveService))]
         public async Task A_throwing_unaudit_hook_leaves_the_document_approved(Type type)
         {
-            var service = (IApproveDomainService<OrderDo, int>)_host.Resolve(type);
-            var order = await ((ICudDomainService<OrderDo, int>)service).CreateAsync(NewOrder());
+            var (service, order, hooks) = await CreateWith(type);
             await service.ApprovedAsync(order.Id);
-            ((IHasHooks)service).Hooks.FailUnAudit = true;
+            hooks.FailUnAudit = true;
 
             await Assert.ThrowsAsync<InvalidOperationException>(() => service.UnApprovedAsync(order.Id));
 
