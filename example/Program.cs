@@ -45,6 +45,7 @@ namespace Saas.Example
             Thread.CurrentPrincipal = new ClaimsPrincipal(new ClaimsIdentity(new[]
             {
                 new Claim(AbpClaimTypes.UserId, "7"),
+                new Claim(AbpClaimTypes.UserName, "zhangsan"),
                 new Claim(AbpClaimTypes.TenantId, "1"),
                 new Claim("UserChName", "张三"),
             }, "Example"));

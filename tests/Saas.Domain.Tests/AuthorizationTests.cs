@@ -33,17 +33,14 @@ namespace Saas.Domain.Tests
         [Fact]
         public void Child_permission_names_come_without_and_with_the_dot_and_unlisted_values_give_null()
         {
-            var names = new[] { "Select", "Create", "Update", "Delete", "Unapproved", "Approved", "Disable", "Close" };
+            var names = new[] { "Select", "Create", "Update", "Delete", "Unapproved", "Approved", "Disable", "Close", "EditOrder", "Upload" };
             for (var i = 0; i < names.Length; i++)
             {
                 Assert.Equal(names[i], SaaChildPersHelp.GetChildPer((SaaChildPersEnum)(i + 1)));
                 Assert.Equal("." + names[i], SaaChildPersHelp.GetChildPer_((SaaChildPersEnum)(i + 1)));
             }
-            foreach (var unlisted in new[] { SaaChildPersEnum.EditOrder, SaaChildPersEnum.Upload, default })
-            {
-                Assert.Null(SaaChildPersHelp.GetChildPer(unlisted));
-                Assert.Null(SaaChildPersHelp.GetChildPer_(unlisted));
-            }
+            Assert.Null(SaaChildPersHelp.GetChildPer(default));
+            Assert.Null(SaaChildPersHelp.GetChildPer_(default));
         }
 
         [Fact]

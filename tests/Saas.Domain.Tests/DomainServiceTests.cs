@@ -75,21 +75,22 @@ namespace Saas.Domain.Tests
         [InlineData(typeof(OrderLinesService))]
         [InlineData(typeof(OrderLinesApproveService))]
         [InlineData(typeof(OrderClosedService))]
-        public async Task Update_keeps_listed_lines_changed_deletes_unlisted_and_inserts_new(Type type)
+        public async Task Update_keeps_listed_lines_changed_deletes_unlisted_and_copies_in_new_and_foreign_ones(Type type)
         {
             var service = (ICudDomainService<OrderDo, int>)_host.Resolve(type);
+            var other = await service.CreateAsync(NewOrder(7));
             var order = await service.CreateAsync(NewOrder(1, 2));
             var kept = order.Entities[0];
             kept.Qty = 10;
-            order.Entities = new List<OrderLineDo> { kept, new OrderLineDo { Qty = 3 } };
+            var foreign = new OrderLineDo { Id = other.Entities[0].Id, FId = order.Id, Qty = 8 };
+            order.Entities = new List<OrderLineDo> { kept, new OrderLineDo { Qty = 3 }, foreign };
 
             await service.UpdateAsync(order);
 
             var lines = StoredLines();
-            Assert.Equal(new[] { 10, 3 }, lines.Select(l => l.Qty));
-            Assert.Equal(kept.Id, lines[0].Id);
-            Assert.All(lines, l => Assert.Equal(order.Id, l.FId));
-            Assert.Equal(lines[1].Id, order.Entities[1].Id);
+            Assert.Equal(new[] { (other.Id, 7), (order.Id, 10), (order.Id, 3), (order.Id, 8) }, lines.Select(l => (l.FId, l.Qty)));
+            Assert.Equal(kept.Id, lines[1].Id);
+            Assert.Equal(lines.Skip(1).Select(l => l.Id), order.Entities.Select(l => l.Id));
         }
 
         [Fact]
@@ -129,7 +130,7 @@ namespace Saas.Domain.Tests
             var date = Stored(order.Id).ApproverDate;
             await service.ApprovedAsync(order.Id);
 
-            Assert.Equal((ApproveState.Approved, 7L, "张三"), (approved.State, approved.ApproverUserId.Value, approved.ApproverUserName));
+            Assert.Equal((ApproveState.Approved, 7L, "user7"), (approved.State, approved.ApproverUserId.Value, approved.ApproverUserName));
             Assert.NotNull(date);
             Assert.Equal(date, Stored(order.Id).ApproverDate);
             Assert.Equal(new[] { "Audit", "MayAudit" }, hooks.Calls);

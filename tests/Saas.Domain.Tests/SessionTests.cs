@@ -64,10 +64,10 @@ namespace Saas.Domain.Tests
         }
 
         [Fact]
-        public void The_display_name_claim_gives_UserChName_and_UserName_but_not_under_an_override()
+        public void The_name_claims_give_UserChName_and_the_account_UserName_but_not_under_an_override()
         {
             TestHost.SignIn("7", "3", "张三");
-            Assert.Equal(("张三", "张三"), (_session.UserChName, _session.UserName));
+            Assert.Equal(("张三", "user7"), (_session.UserChName, _session.UserName));
             using (_session.Use(3, 7))
             {
                 Assert.Equal(("", ""), (_session.UserChName, _session.UserName));
@@ -145,6 +145,8 @@ namespace Saas.Domain.Tests
             Assert.Equal(ApproveState.Approved, approved.State);
             Assert.Null(approved.ApproverUserId);
             Assert.Null(approved.ApproverUserName);
+            var order = new Order();
+            Assert.Same(order, service.WorkSession.SetEntityNo(order));
         }
     }
 }

@@ -80,7 +80,7 @@ namespace Saas.Domain.Tests
         public static void SignIn(string userId, string tenantId, string chName = "张三", params Claim[] more)
         {
             var claims = new List<Claim>(more);
-            if (userId != null) claims.Add(new Claim(AbpClaimTypes.UserId, userId));
+            if (userId != null) claims.AddRange(new[] { new Claim(AbpClaimTypes.UserId, userId), new Claim(AbpClaimTypes.UserName, "user" + userId) });
             if (tenantId != null) claims.Add(new Claim(AbpClaimTypes.TenantId, tenantId));
             if (chName != null) claims.Add(new Claim("UserChName", chName));
             Thread.CurrentPrincipal = new ClaimsPrincipal(new ClaimsIdentity(claims, "Test"));

@@ -67,6 +67,10 @@ namespace Saas.Domain.Authorization
                     return SaaChildPers.Disable;
                 case SaaChildPersEnum.Close:
                     return SaaChildPers.Close;
+                case SaaChildPersEnum.EditOrder:
+                    return SaaChildPers.EditOrder;
+                case SaaChildPersEnum.Upload:
+                    return SaaChildPers.Upload;
                 default:
                     return null;
             }
@@ -95,6 +99,10 @@ namespace Saas.Domain.Authorization
                     return SaaChildPers._Disable;
                 case SaaChildPersEnum.Close:
                     return SaaChildPers._Close;
+                case SaaChildPersEnum.EditOrder:
+                    return SaaChildPers._EditOrder;
+                case SaaChildPersEnum.Upload:
+                    return SaaChildPers._Upload;
                 default:
                     return null;
             }

@@ -50,9 +50,10 @@ namespace Saas.Domain.Services
         {
             foreach (var item in entityDo.Entities)
             {
-                // An existing line is updated only when it already belongs to this document; a
-                // line carrying another document's FId is copied in as a new row.
-                if (item.Id != 0 && item.FId == entityDo.Id)
+                // An existing line is updated only when it already belongs to this document, as sent
+                // and as stored; a line of another document is copied in as a new row.
+                if (item.Id != 0 && item.FId == entityDo.Id
+                    && await _entitiesRepository.CountAsync(x => x.Id == item.Id && x.FId == entityDo.Id) > 0)
                 {
                     var updatedEntities = await _entitiesRepository.GetAsync(item.Id);
                     MapToUp(item, updatedEntities);

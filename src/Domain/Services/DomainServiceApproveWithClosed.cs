@@ -58,9 +58,10 @@ namespace Saas.Domain.Services
         {
             foreach (var entitiesDo in entityDo.Entities)
             {
-                // A line is updated in place only when it has an id and already belongs to this
-                // master; an id from another master is treated as new and copied.
-                if (entitiesDo.Id != 0 && entitiesDo.FId == entityDo.Id)
+                // A line is updated in place only when it has an id and belongs to this master, as
+                // sent and as stored; an id from another master is treated as new and copied.
+                if (entitiesDo.Id != 0 && entitiesDo.FId == entityDo.Id
+                    && await this._entitiesRepository.CountAsync(x => x.Id == entitiesDo.Id && x.FId == entityDo.Id) > 0)
                 {
                     var entity = await this._entitiesRepository.GetAsync(entitiesDo.Id);
                     MapToUp(entitiesDo, entity);

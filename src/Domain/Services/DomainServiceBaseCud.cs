@@ -55,9 +55,10 @@ namespace Saas.Domain.Services
         {
             foreach (var entitiesDo in entityDo.Entities)
             {
-                // Existing lines must have a nonzero id and the same master id; anything else is
-                // inserted as a new copy under this master.
-                if (!entitiesDo.Id.Equals(0) && entitiesDo.FId == entityDo.Id)
+                // Existing lines must have a nonzero id and the same master id, both as sent and as
+                // stored; anything else is inserted as a new copy under this master.
+                if (!entitiesDo.Id.Equals(0) && entitiesDo.FId == entityDo.Id
+                    && await this._entitiesRepository.CountAsync(x => x.Id == entitiesDo.Id && x.FId == entityDo.Id) > 0)
                 {
                     var entity = await this._entitiesRepository.GetAsync(entitiesDo.Id);
                     MapToUp(entitiesDo, entity);

@@ -46,9 +46,8 @@ namespace Saas.Runtime.Session
 
         public T SetEntityNo<T>(T entity) where T : IMayAutoBillNo
         {
-            // Returns default(T) here, unlike SetEntityNoAsync, which hands back the entity
-            // unchanged; neither assigns a number.
-            return default(T);
+            // Hands back the entity unchanged, as SetEntityNoAsync does; neither assigns a number.
+            return entity;
         }
 
         public Task<T> SetEntityNoAsync<T>(T entity) where T : IMayAutoBillNo

@@ -36,13 +36,14 @@ namespace Saas.Runtime.Session
         }
 
         /// <summary>
-        /// Same value as UserChName, the display-name claim, not a login name.
+        /// The login account from the user name claim; empty, as UserChName, under an override or
+        /// when the claim is missing.
         /// </summary>
         public string UserName
         {
             get
             {
-                return UserChName;
+                return OverridedValue != null ? "" : PrincipalAccessor.Principal?.Claims.FirstOrDefault(c => c.Type == AbpClaimTypes.UserName)?.Value ?? "";
             }
         }
 
