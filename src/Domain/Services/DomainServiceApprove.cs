@@ -143,7 +143,7 @@ namespace Saas.Domain.Services
             entity.SetApproveState(ApproveState.Approved);
             if (entity is IFullApproved approved)
             {
-                // Approver stamp uses local server time and the current session's display name and
+                // Approver stamp uses local server time and the current session's account name and
                 // user id.
                 approved.ApproverDate = DateTime.Now;
                 approved.ApproverUserName = WorkSession.UserName;
