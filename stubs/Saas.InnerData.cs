@@ -37,13 +37,6 @@ namespace Saas.InnerData
     /// </summary>
     public class MgProcessConf : IMgProcessConf
     {
-        public MgProcessConf(int tenantId)
-        {
-            TenantId = tenantId;
-        }
-
-        public int TenantId { get; }
-
         public IReadOnlyDictionary<string, IMgConf> MgConfs { get; } = new Dictionary<string, IMgConf>();
     }
 
@@ -52,12 +45,6 @@ namespace Saas.InnerData
     /// </summary>
     public class BillInfo : IBillInfo
     {
-        public BillInfo(string billType)
-        {
-            BillType = billType;
-        }
-
-        public string BillType { get; }
     }
 
     /// <summary>
@@ -70,12 +57,12 @@ namespace Saas.InnerData
 
         public IMgProcessConf ProcessConfOfTenant(int tenantId)
         {
-            return _processConfs.GetOrAdd(tenantId, id => new MgProcessConf(id));
+            return _processConfs.GetOrAdd(tenantId, id => new MgProcessConf());
         }
 
         public IBillInfo GetBillInfoByBillType(string billType)
         {
-            return _billInfos.GetOrAdd(billType, type => new BillInfo(type));
+            return _billInfos.GetOrAdd(billType, type => new BillInfo());
         }
     }
 
